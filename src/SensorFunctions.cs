@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
 
 namespace Navigator.Brivetia.Services.SensorFunctions
@@ -27,9 +26,8 @@ namespace Navigator.Brivetia.Services.SensorFunctions
         public static bool ComapareDecimal(decimal x, decimal y, decimal PerCent)
         {
             // The tolerance is taken from y, not x. Example: y=100 and PerCent=0.05 accept
-            // 95..105. With a negative y, m is greater than p, so nothing matches. With y=0, only
-            // x=0 matches.
-            decimal dt = y * PerCent;
+            // 95..105, and y=-100 accepts -105..-95. With y=0, only x=0 matches.
+            decimal dt = Math.Abs(y * PerCent);
             decimal m = y - dt;
             decimal p = y + dt;
             return decimal.Compare(x, m) >= 0 && decimal.Compare(x, p) <= 0;
@@ -339,9 +337,10 @@ namespace Navigator.Brivetia.Services.SensorFunctions
         /// <returns>1 - первый больше, 0 - равны, -1 - второй больше</returns>
         public static int CompareIPAdress(string First, string Second)
         {
-            // The comparison is on the signed values from IPAddressToInteger.
-            int FirstNumber = NavigatorUtilities.IPAddressToInteger(First);
-            int SecondNumber = NavigatorUtilities.IPAddressToInteger(Second);
+            // The values from IPAddressToInteger are compared unsigned, so 128.0.0.0 and above
+            // rank above 127.255.255.255.
+            uint FirstNumber = (uint)NavigatorUtilities.IPAddressToInteger(First);
+            uint SecondNumber = (uint)NavigatorUtilities.IPAddressToInteger(Second);
             return (FirstNumber > SecondNumber ? 1 : (FirstNumber == SecondNumber ? 0 : -1));
 
         }
@@ -581,9 +580,8 @@ namespace Navigator.Brivetia.Services.SensorFunctions
             string retvalue = string.Empty;
             for (int i = 0; i < nLen; i++)
             {
-                // "X" writes each byte without a leading zero. Example: {0x01, 0x23} gives "123",
-                // the same as {0x12, 0x03}.
-                retvalue += MsgId[i].ToString("X");
+                // "X2" writes each byte as two digits. Example: {0x01, 0x23} gives "0123".
+                retvalue += MsgId[i].ToString("X2");
             }
             return retvalue;
         }
@@ -1013,10 +1011,8 @@ namespace Navigator.Brivetia.Services.SensorFunctions
                 {
                     foreach( AreaEnvironment xArea in xRoute.theAreas )
                     {
-                        // Areas are skipped when an already collected code contains this code as a
-                        // substring, not only when it is equal. Which of two such areas is
-                        // reported therefore depends on the order of groups, routes and areas.
-                        if (theNames.Where(l => l.Code.Contains(xArea.Code)).ToList().Count > 0) continue;
+                        // An area already collected through another group or route is skipped.
+                        if (theNames.Where(l => l.Code == xArea.Code).ToList().Count > 0) continue;
                         if (xArea.Contains(thePoint))
                         {
                             theNames.Add(new AreaNameType

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using System.Data;
-using System.Data.Linq;
 using Navigator.Brivetia.Library.Calculator;
 
 namespace Navigator.Brivetia.Services.SensorFunctions
@@ -156,8 +155,8 @@ namespace Navigator.Brivetia.Services.SensorFunctions
 
 			SensorFactType SensorFactBegin = null;
 			decimal FullWay = 0;
-			decimal LastX = 0;
-			decimal LastY = 0;
+			decimal LastX = Measures.Select(m => m.X).FirstOrDefault();
+			decimal LastY = Measures.Select(m => m.Y).FirstOrDefault();
 			int MaxSpeed = 0;
 			Dictionary<int, int> SpeedsByCount = new Dictionary<int, int>();
 
@@ -201,7 +200,7 @@ namespace Navigator.Brivetia.Services.SensorFunctions
 					MaxSpeed = MaxSpeed < Measures[theRecordIndex].Speed ? Measures[theRecordIndex].Speed : MaxSpeed;
 					// LastX and LastY are not reset between periods. Each period's first segment
 					// therefore starts at the previous period's last point, and the very first
-					// segment starts at 0,0.
+					// segment starts at the first record, where the first period begins.
 					FullWay = decimal.Add(FullWay, NavigatorUtilities.SegmentLength(LastX, LastY, Measures[theRecordIndex].X, Measures[theRecordIndex].Y));
 					LastX = Measures[theRecordIndex].X;
 					LastY = Measures[theRecordIndex].Y;
@@ -280,8 +279,8 @@ namespace Navigator.Brivetia.Services.SensorFunctions
 
 			SensorFactType SensorFactBegin = null;
 			decimal FullWay = 0;
-			decimal LastX = 0;
-			decimal LastY = 0;
+			decimal LastX = Measures.Select(m => m.X).FirstOrDefault();
+			decimal LastY = Measures.Select(m => m.Y).FirstOrDefault();
 			int MaxSpeed = 0;
 			Dictionary<int, int> SpeedsByCount = new Dictionary<int, int>();
 

@@ -243,6 +243,8 @@ namespace Navigator.Brivetia.Services.SensorFunctions
                         TimeValue.Hour, TimeValue.Minute, TimeValue.Second, TimeValue.Millisecond);
         }
 
+        private static long LastMessageTicks = 0;
+        private static readonly object MessageIDLock = new object();
         /// <summary>
         /// Генерирует идентификатор передачи
         /// </summary>
@@ -250,8 +252,15 @@ namespace Navigator.Brivetia.Services.SensorFunctions
         public static string GenerateMessageID()
         {
             // The format is 19 digits: yyMMddHHmmss in UTC followed by seven fraction digits (100
-            // ns ticks). Two calls within the same clock tick return the same text.
-            return DateTime.UtcNow.ToString("yyMMddHHmmssfffffff");
+            // ns ticks). A call within the tick of the one before takes the next tick, so no two
+            // calls return the same text.
+            long Ticks = DateTime.UtcNow.Ticks;
+            lock (MessageIDLock)
+            {
+                Ticks = Math.Max(Ticks, LastMessageTicks + 1);
+                LastMessageTicks = Ticks;
+            }
+            return new DateTime(Ticks, DateTimeKind.Utc).ToString("yyMMddHHmmssfffffff");
         }
 
         /// <summary>
@@ -458,8 +467,20 @@ namespace Navigator.Brivetia.Services.SensorFunctions
         public static int ParseAgreeValue(string s, int defValue)
         {
             // Units here are 1/36000 of a degree (tenths of an arc second), the same scale
-            // FromDUToGratuate divides by. Empty or unparsable input is treated as defValue read
-            // as whole degrees, so a default of 5 becomes 180000, not 5.
+            // FromDUToGratuate divides by. Table notation, such as 12~34'56.78'' or 60.98'', is
+            // read by its marks: a degree is 36000 units, a minute 600 and a second 10.
+            Match Table = Regex.Match(s ?? string.Empty, @"^\s*(-?)(?:(\d+(?:\.\d+)?)~)?(?:(\d+(?:\.\d+)?)')?(?:(\d+(?:\.\d+)?)'')?\s*$");
+            if (s != null && (s.Contains("~") || s.Contains("'")) && Table.Success)
+            {
+                decimal Units = 0;
+                int[] UnitsPerMark = { 36000, 600, 10 };
+                for (int i = 0; i < 3; i++)
+                    if (Table.Groups[i + 2].Success)
+                        Units += decimal.Parse(Table.Groups[i + 2].Value, System.Globalization.CultureInfo.InvariantCulture) * UnitsPerMark[i];
+                return (Table.Groups[1].Value == "-" ? -1 : 1) * decimal.ToInt32(Units);
+            }
+            // Empty or unparsable input is treated as defValue read as whole degrees, so a default
+            // of 5 becomes 180000, not 5.
             decimal d = ConvertToDecimal(s, new decimal(defValue));
             int Sign = (d < new decimal(0) ? -1 : 1);
             decimal Temp = (Sign == -1 ? -d : d);

@@ -160,9 +160,10 @@ namespace Navigator.Brivetia.Services.SensorFunctions
 			int MaxSpeed = 0;
 			Dictionary<int, int> SpeedsByCount = new Dictionary<int, int>();
 
-			// Scanning starts at index 2 because each period's start time and position are taken
-			// from the record two places back. With fewer than three records the result is empty.
-			for (int theRecordIndex = 2; theRecordIndex < Measures.Count(); theRecordIndex++)
+			// Scanning starts at index 1 because each period's start time and position are taken
+			// from the record before it: the first record, then the last one of the previous state.
+			// With fewer than two records the result is empty.
+			for (int theRecordIndex = 1; theRecordIndex < Measures.Count(); theRecordIndex++)
 			{
 				LineGuardZoneValue theLGZoneValue = this.ParseZoneValue(PortCode, Measures[theRecordIndex].BeforeSignal,
 									  Measures[theRecordIndex].CurrentSignal,
@@ -172,9 +173,9 @@ namespace Navigator.Brivetia.Services.SensorFunctions
 				{
 					Areas = this.WherePoint(theCarEnvironment, thePoint.X, thePoint.Y).ToArray()
 					,
-					DateTimeFact = Measures[theRecordIndex - 2].EventTime
+					DateTimeFact = Measures[theRecordIndex - 1].EventTime
 					,
-					PositionID = Measures[theRecordIndex - 2].SnapShot_GUID
+					PositionID = Measures[theRecordIndex - 1].SnapShot_GUID
 				};
 				FullWay = 0;
 				MaxSpeed = 0;
@@ -208,15 +209,22 @@ namespace Navigator.Brivetia.Services.SensorFunctions
 						break;
 					theRecordIndex++;
 				}
+				// The scan stopped either on the first record of the next state or, with the state
+				// unchanged, on the last record, where the period is still open.
+				bool theStateChanged = theLGZoneValue.CurrentState != this.ParseZoneValue(PortCode, Measures[theRecordIndex].BeforeSignal,
+									  Measures[theRecordIndex].CurrentSignal,
+									  Measures[theRecordIndex].AfterSignal).CurrentState;
 				addedState.AverageSpeed = decimal.Round(this.CalculateAverageSpeed(SpeedsByCount), 2);
 				addedState.FullWay = decimal.Round(FullWay, 3);
 				//переводим в км/час добавляя значение типа decimal без округления
 				addedState.MaxSpeed = decimal.Multiply(new decimal(MaxSpeed), 1.85M);
+				// The end zones are those of the end position, not of the begin point.
+				PlainPoint theEndPoint = CoordProcessor.AngularToPlainGOST(new AngularPoint(Measures[theRecordIndex - 1].X, Measures[theRecordIndex - 1].Y));
 				addedState.FactEnd = new SensorFactType()
 				{
-					Areas = this.WherePoint(theCarEnvironment, thePoint.X, thePoint.Y).ToArray()
+					Areas = this.WherePoint(theCarEnvironment, theEndPoint.X, theEndPoint.Y).ToArray()
 					,
-					DateTimeFact = theRecordIndex < Measures.Count() - 1 ? Measures[theRecordIndex - 1].EventTime : DateTime.MinValue
+					DateTimeFact = theStateChanged ? Measures[theRecordIndex - 1].EventTime : DateTime.MinValue
 					,
 					PositionID = Measures[theRecordIndex - 1].SnapShot_GUID
 				};
@@ -224,6 +232,9 @@ namespace Navigator.Brivetia.Services.SensorFunctions
 				// FactEnd's time.
 				addedState.FactDuration = NavigatorUtilities.DateTimeDistanceModule(SensorFactBegin.DateTimeFact, Measures[theRecordIndex].EventTime);
 				res.Add(addedState);
+				// The next period starts on the record of the new state, so that record is not
+				// skipped.
+				if (theStateChanged) theRecordIndex--;
 			} //foreach
 			return res;
 		}
@@ -284,7 +295,7 @@ namespace Navigator.Brivetia.Services.SensorFunctions
 			int MaxSpeed = 0;
 			Dictionary<int, int> SpeedsByCount = new Dictionary<int, int>();
 
-			for (int theRecordIndex = 2; theRecordIndex < Measures.Count(); theRecordIndex++)
+			for (int theRecordIndex = 1; theRecordIndex < Measures.Count(); theRecordIndex++)
 			{
 				uint stateCurrentSignal = Measures[theRecordIndex].SensorsCurrentSignal;
 				PlainPoint thePoint = CoordProcessor.AngularToPlainGOST(new AngularPoint(Measures[theRecordIndex].X, Measures[theRecordIndex].Y));
@@ -292,9 +303,9 @@ namespace Navigator.Brivetia.Services.SensorFunctions
 				{
 					Areas = this.WherePoint(theCarEnvironment, thePoint.X, thePoint.Y).ToArray()
 					,
-					DateTimeFact = Measures[theRecordIndex - 2].EventTime
+					DateTimeFact = Measures[theRecordIndex - 1].EventTime
 					,
-					PositionID = Measures[theRecordIndex - 2].SnapShot_GUID
+					PositionID = Measures[theRecordIndex - 1].SnapShot_GUID
 				};
 				FullWay = 0;
 				MaxSpeed = 0;
@@ -321,22 +332,25 @@ namespace Navigator.Brivetia.Services.SensorFunctions
 					theRecordIndex++;
 				}
 
+				bool theStateChanged = stateCurrentSignal != Measures[theRecordIndex].SensorsCurrentSignal;
 				addedState.AverageSpeed = decimal.Round(this.CalculateAverageSpeed(SpeedsByCount), 2);
 				addedState.FullWay = decimal.Round(FullWay, 3);
 				//переводим в км/час добавляя значение типа decimal без округления
 				addedState.MaxSpeed = decimal.Multiply(new decimal(MaxSpeed), 1.85M);
+				PlainPoint theEndPoint = CoordProcessor.AngularToPlainGOST(new AngularPoint(Measures[theRecordIndex - 1].X, Measures[theRecordIndex - 1].Y));
 				addedState.FactEnd = new SensorFactType()
 				{
-					Areas = this.WherePoint(theCarEnvironment, thePoint.X, thePoint.Y).ToArray()
+					Areas = this.WherePoint(theCarEnvironment, theEndPoint.X, theEndPoint.Y).ToArray()
 					,
-					DateTimeFact = theRecordIndex < Measures.Count() - 1 ? Measures[theRecordIndex - 1].EventTime : DateTime.MinValue
+					DateTimeFact = theStateChanged ? Measures[theRecordIndex - 1].EventTime : DateTime.MinValue
 					,
 					PositionID = Measures[theRecordIndex - 1].SnapShot_GUID
 				};
 				// As in GetSensorStates, the duration is measured to the record the scan stopped
-				// on.
+				// on, and the next period starts on that record when the state changed there.
 				addedState.FactDuration = NavigatorUtilities.DateTimeDistanceModule(SensorFactBegin.DateTimeFact, Measures[theRecordIndex].EventTime);
 				res.Add(addedState);
+				if (theStateChanged) theRecordIndex--;
 			} //foreach
 			return res;
 		}

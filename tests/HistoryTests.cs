@@ -50,24 +50,26 @@ public class HistoryTests
         List<SensorRecord> records = Records(history);
         List<SensorTypes> states = history.GetSensorStates(records, "D/INP1");
 
-        Assert.Equal(new[] { LineGuardZoneState.Norma, LineGuardZoneState.Alarm, LineGuardZoneState.Break, LineGuardZoneState.Norma, LineGuardZoneState.KZ },
+        // The last record, alone in its state, makes a period of its own.
+        Assert.Equal(new[] { LineGuardZoneState.Norma, LineGuardZoneState.Alarm, LineGuardZoneState.Break, LineGuardZoneState.Norma, LineGuardZoneState.KZ, LineGuardZoneState.Norma },
             states.Select(s => s.StateType));
-        Assert.Equal(new uint[] { 0, 1, 3, 0, 2 }, states.Select(s => s.FactValue));
-        Assert.Equal(new[] { 0, 2, 6, 8, 10 }, states.Select(s => s.FactBegin.DateTimeFact.Minute));
-        Assert.Equal(new[] { 180, 300, 180, 180, 180 }, states.Select(s => s.FactDuration));
-        Assert.Equal(new[] { "AREA.DEPOT", "", "AREA.FIELD", "", "AREA.DEPOT" }, states.Select(s => string.Join(",", s.FactBegin.Areas.Select(a => a.Code))));
-        Assert.Equal(DateTime.MinValue, states[4].FactEnd.DateTimeFact);
+        Assert.Equal(new uint[] { 0, 1, 3, 0, 2, 0 }, states.Select(s => s.FactValue));
+        Assert.Equal(new[] { 0, 2, 6, 8, 10, 12 }, states.Select(s => s.FactBegin.DateTimeFact.Minute));
+        Assert.Equal(new[] { 180, 300, 180, 180, 180, 60 }, states.Select(s => s.FactDuration));
+        Assert.Equal(new[] { "AREA.DEPOT", "", "AREA.FIELD", "", "AREA.DEPOT", "AREA.DEPOT" }, states.Select(s => string.Join(",", s.FactBegin.Areas.Select(a => a.Code))));
+        Assert.Equal(new[] { "AREA.DEPOT", "AREA.FIELD", "AREA.FIELD", "", "AREA.DEPOT", "AREA.DEPOT" }, states.Select(s => string.Join(",", s.FactEnd.Areas.Select(a => a.Code))));
+        Assert.Equal((new DateTime(2026, 3, 2, 8, 12, 0), DateTime.MinValue), (states[4].FactEnd.DateTimeFact, states[5].FactEnd.DateTimeFact));
 
-        // The first period runs from the first record to the third; the second adds records 4 to 6.
+        // The first period runs from the first record to the third; the second takes records 3 to 6.
         Assert.Equal(decimal.Round(NavigatorUtilities.SegmentLength(37.6000m, 55.7500m, 37.6005m, 55.7502m), 3), states[0].FullWay);
         Assert.Equal(0.038m, states[0].FullWay);
-        Assert.Equal((55.50m, 49.33m), (states[1].MaxSpeed, states[1].AverageSpeed));
+        Assert.Equal((55.50m, 46.25m), (states[1].MaxSpeed, states[1].AverageSpeed));
 
-        Assert.Empty(history.GetSensorStates(records.Take(2).ToList(), "D/INP1"));
+        Assert.Empty(history.GetSensorStates(records.Take(1).ToList(), "D/INP1"));
         SensorTypes unlisted = Assert.Single(history.GetSensorStates(records, "X/INP9"));
         Assert.Equal(LineGuardZoneState.Norma, unlisted.StateType);
 
-        Assert.Equal(360, history.GetSensorStateDuration(states, LineGuardZoneState.Norma));
+        Assert.Equal(420, history.GetSensorStateDuration(states, LineGuardZoneState.Norma));
         Assert.Equal(180, history.GetSensorStateDuration(states, LineGuardZoneState.KZ));
     }
 
@@ -82,7 +84,8 @@ public class HistoryTests
             states.Select(s => s.StateType));
         Assert.Equal(new[] { 180, 180, 240, 180, 180, 120 }, states.Select(s => s.FactDuration));
         Assert.Equal(0.038m, states[0].FullWay);
-        Assert.Equal((37m, 18.50m), (states[2].MaxSpeed, states[2].AverageSpeed));
+        Assert.Equal((55.50m, 30.83m), (states[2].MaxSpeed, states[2].AverageSpeed));
+        Assert.Equal(new[] { "AREA.DEPOT", "", "AREA.FIELD", "", "AREA.DEPOT", "AREA.DEPOT" }, states.Select(s => string.Join(",", s.FactEnd.Areas.Select(a => a.Code))));
         Assert.Equal(360, history.GetDM2V2StateDuration(states, DM2V2State.LowRotation));
         Assert.Equal(0, history.GetDM2V2StateDuration(states, DM2V2State.Error));
     }

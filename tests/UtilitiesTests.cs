@@ -66,6 +66,9 @@ public class UtilitiesTests
         Assert.Equal(450000, NavigatorUtilities.ParseAgreeValue("12.5", 0));
         Assert.Equal(-450000, NavigatorUtilities.ParseAgreeValue("-12.5", 0));
         Assert.Equal(180000, NavigatorUtilities.ParseAgreeValue("bad", 5));
+        Assert.Equal(452967, NavigatorUtilities.ParseAgreeValue("12~34'56.78''", 0));
+        Assert.Equal(609, NavigatorUtilities.ParseAgreeValue("60.98''", 0));
+        Assert.Equal(-450000, NavigatorUtilities.ParseAgreeValue(NavigatorUtilities.FormatAgree(-450000), 0));
         Assert.Equal("12~30'00''", NavigatorUtilities.FormatAgree(450000));
         Assert.Equal("-12~30'00''", NavigatorUtilities.FormatAgree(-450000));
         Assert.Equal("0~00'00''", NavigatorUtilities.FormatAgree(-5));

@@ -386,36 +386,36 @@ namespace Navigator.Brivetia.Services.SensorFunctions
 			// Each port owns a two-bit field of the signal word: the mask selects it and the shift
 			// moves it down to bit 0. For example, D/INP2 uses mask 12 (bits 2 and 3) with shift
 			// 2. An unlisted port code keeps mask 0 and shift 0.
-			uint inZoneState = 0;
+			uint Maska = 0;
 			int ShiftCount = 0;
 			switch (PortCode)
 			{
 				case "D/INP1":
-					inZoneState = 3;
+					Maska = 3;
 					ShiftCount = 0;
 					break;
 				case "D/INP2":
-					inZoneState = 12;
+					Maska = 12;
 					ShiftCount = 2;
 					break;
 				case "D/INP3":
-					inZoneState = 48;
+					Maska = 48;
 					ShiftCount = 4;
 					break;
 				case "D/INP4":
-					inZoneState = 192;
+					Maska = 192;
 					ShiftCount = 6;
 					break;
 				case "A/INP1":
-					inZoneState = 768;
+					Maska = 768;
 					ShiftCount = 8;
 					break;
 				case "A/INP2":
-					inZoneState = 3072;
+					Maska = 3072;
 					ShiftCount = 10;
 					break;
 			} //switch
-			return new LineGuardZoneValue(inZoneState, ShiftCount, Before, Current, After);
+			return new LineGuardZoneValue(Maska, ShiftCount, Before, Current, After);
 		}
 
 		private AreaNameType[] WherePoint(CarEnvironment theCarEnvironment, decimal pos_X, decimal pos_Y)
@@ -430,19 +430,19 @@ namespace Navigator.Brivetia.Services.SensorFunctions
 		/// </summary>
 		private decimal CalculateAverageSpeed(Dictionary<int, int> Speeds)
 		{
-			decimal theDiv = 0;
-			decimal theDiv2 = 0;
+			decimal theSpeedSum = 0;
+			decimal theRecordCount = 0;
 			decimal res = 0;
 			foreach (KeyValuePair<int, int> item in Speeds)
 			{
 				// The product is cast to long so that speed times count cannot overflow int before
 				// it is added to the decimal.
-				theDiv = theDiv + (long)item.Key * item.Value;
-				theDiv2 = theDiv2 + item.Value;
+				theSpeedSum = theSpeedSum + (long)item.Key * item.Value;
+				theRecordCount = theRecordCount + item.Value;
 
 			}
 			//переводим в км/час добавляя значение типа decimal без округления
-			res = decimal.Multiply(decimal.Divide(theDiv, theDiv2), 1.85M);
+			res = decimal.Multiply(decimal.Divide(theSpeedSum, theRecordCount), 1.85M);
 			return res;
 		}
 	} //class

@@ -83,7 +83,7 @@ namespace Navigator.Brivetia.Services.SensorFunctions
                             NavigatorPoint zonePoint = theGaussPoints[0];
                             if (zonePoint != null)
                             {
-                                if (NavigatorUtilities.DistancePointToPoint(zonePoint, thePoint) <= (Width / 2)) IsContainsPoint = true; ;
+                                if (NavigatorUtilities.DistancePointToPoint(zonePoint, thePoint) <= (Width / 2)) IsContainsPoint = true;
                             }
                         }
                         break;

@@ -989,11 +989,11 @@ namespace Navigator.Brivetia.Services.SensorFunctions
                 this.GarageNumber = xCar.Car_GarageNumber;
                 // A missing source number is stored as -1. A missing engine or fuel sensor is
                 // stored as 0.
-                this.SourceNumber = (int)(xCar.Car_SourceNumber.HasValue ? xCar.Car_SourceNumber.Value : -1);
+                this.SourceNumber = xCar.Car_SourceNumber.HasValue ? xCar.Car_SourceNumber.Value : -1;
                 this.Marka = xCar.Car_Marka;
                 this.RegCode = xCar.Car_RegCode;
-                this.SensorEngineID = (int)(xCar.Car_SensorEngine.HasValue ? xCar.Car_SensorEngine.Value : 0);
-                this.SensorFuelID = (int)(xCar.Car_SensorFuel.HasValue ? xCar.Car_SensorFuel.Value : 0);
+                this.SensorEngineID = xCar.Car_SensorEngine.HasValue ? xCar.Car_SensorEngine.Value : 0;
+                this.SensorFuelID = xCar.Car_SensorFuel.HasValue ? xCar.Car_SensorFuel.Value : 0;
 
                 this.theProperties = new Dictionary<string, string>();
                 var GetProperties = from a in db.ValueElementProperties
